@@ -267,9 +267,6 @@ public class RobotControllerManager : MonoBehaviour
    
     void CarEnabling()
     {
-        // Effect 0 is spawned twice on purpose-free duplication as written; both appear at the
-        // robot's position.
-        Instantiate(trnasformationEffects[0], player.transform.position, Quaternion.identity);
         Instantiate(trnasformationEffects[0], player.transform.position, Quaternion.identity);
         Instantiate(trnasformationEffects[1], player.transform.position, Quaternion.identity);
         _Car.SetActive(true);

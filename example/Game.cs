@@ -42,8 +42,8 @@ public static class Game
     {
         string[] words = line.Trim().Split(' ');
         MethodInfo button = typeof(RobotControllerManager).GetMethod(words[0], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-        if (words[0] == "wait" && words.Length == 2)
-            Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+        if (words[0] == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+            Engine.Run(seconds);
         else if (words[0] == "kill" && words.Length == 2 && Engine.Find(words[1]))
             UnityEngine.Object.Destroy(Engine.Find(words[1]));
         else if (button != null && RobotControllerManager._instance)

@@ -314,8 +314,8 @@ public class RobotControllerManager : MonoBehaviour
     void startFiringFromCar()
     {
         SoundPlayerScript.instance.Play_BulletShootSound();
-        GameObject b = Instantiate(bullet, rightBulletPointCar.transform.position, rightBulletPoint.transform.rotation) as GameObject;
-        GameObject b1 = Instantiate(bullet, leftBulletPointCar.transform.position, rightBulletPoint.transform.rotation) as GameObject;
+        GameObject b = Instantiate(bullet, rightBulletPointCar.transform.position, rightBulletPointCar.transform.rotation) as GameObject;
+        GameObject b1 = Instantiate(bullet, leftBulletPointCar.transform.position, rightBulletPointCar.transform.rotation) as GameObject;
 
         // Car bullets travel along the car's facing, not the camera's.
         b.GetComponentInChildren<Rigidbody>().velocity = _Car.transform.forward * bulletForce;
@@ -436,7 +436,7 @@ public class RobotControllerManager : MonoBehaviour
             // becomes 2.
             totalGrenade = PlayerPrefs.GetInt("TotalBomb");
             totalGrenade = totalGrenade + 2;
-            if(playerName.Contains("Flash"))
+            if(_currentPlayer.transform.name.Contains("Flash"))
             {
                 totalGrenadeLabel_Flash.text = totalGrenade.ToString();
             }
@@ -478,6 +478,7 @@ public class RobotControllerManager : MonoBehaviour
     {
         Time.timeScale = 1;
         SoundPlayerScript.instance.PlayButtonClickSound();
+        rateUsPanel.SetActive(false);
         if (Application.platform == RuntimePlatform.Android)
         {
             Application.OpenURL("https://play.google.com/store/apps/details?id=" + Application.identifier);

@@ -65,6 +65,7 @@ public class GameTests
 
         Start("SelectedLevel=6");
         Run("Rate");
+        Assert.False(m.rateUsPanel.activeSelf);
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(1, Count("open URL https://play.google.com/store/apps/details?id=" + Application.identifier));
         Application.platform = RuntimePlatform.IPhonePlayer;
@@ -109,7 +110,9 @@ public class GameTests
         Assert.Equal(7, Count("sound bulletShootSound"));
 
         Start("SelectedHeroName=Flash");
+        m.rightBulletPointCar.transform.rotation = Camera.main.transform.rotation;
         Run("Fire_Car", "wait 1", "GernadeFire");
+        Assert.Equal(m.rightBulletPointCar.transform.rotation, Engine.Find("Bullet").transform.rotation);
         Assert.NotEqual(Camera.main.transform.forward, m._Car.transform.forward);
         Assert.Equal(14, Count("Bullet(Clone) velocity " + m._Car.transform.forward * m.bulletForce));
         Assert.Equal(1, Count("GrenadeMissile(Clone) velocity " + Camera.main.transform.forward * m.bulletForce));
@@ -176,6 +179,10 @@ public class GameTests
         Assert.Equal(1, Count("ad shown"));
         Assert.Equal(2, PlayerPrefs.GetInt("TotalBomb"));
         Assert.Equal("2", m.totalGrenadeLabel_Iron.text);
+
+        Start("TotalBomb=0");
+        Run("TransformFromOneToAnother", "Missile", "WatchVideo");
+        Assert.Equal("2", m.totalGrenadeLabel_Flash.text);
 
         Start("TotalBomb=0");
         Application.internetReachability = NetworkReachability.NotReachable;

@@ -223,9 +223,9 @@ public class RobotControllerManager : MonoBehaviour
     void startFiring()
     {
 		SoundPlayerScript.instance.Play_BulletShootSound();
-        GameObject b = Instantiate(bullet, rightBulletPoint.transform.position, rightBulletPoint.transform.rotation) as GameObject;
+        GameObject b = Instantiate(bullet, rightBulletPoint.transform.position, rightBulletPoint.transform.rotation);
         // Left bullet uses the right point's rotation; only its position differs.
-        GameObject b1 = Instantiate(bullet, leftBulletPoint.transform.position, rightBulletPoint.transform.rotation) as GameObject;
+        GameObject b1 = Instantiate(bullet, leftBulletPoint.transform.position, rightBulletPoint.transform.rotation);
 
         b.GetComponentInChildren<Rigidbody>().velocity = Camera.main.transform.forward * bulletForce;
         b1.GetComponentInChildren<Rigidbody>().velocity = Camera.main.transform.forward * bulletForce;
@@ -235,7 +235,7 @@ public class RobotControllerManager : MonoBehaviour
     public void GernadeFire()
     {
         Vector3 pos = new Vector3(0.1f, 1.0f, 0.0f);
-        GameObject b = Instantiate(gernadeMissile, player.transform.position + pos, rightBulletPoint.transform.rotation) as GameObject;
+        GameObject b = Instantiate(gernadeMissile, player.transform.position + pos, rightBulletPoint.transform.rotation);
         b.GetComponentInChildren<Rigidbody>().velocity = Camera.main.transform.forward * bulletForce;
     }
 
@@ -245,8 +245,7 @@ public class RobotControllerManager : MonoBehaviour
     {
         SoundPlayerScript.instance.Play_TransformationSound();
         // The current form is read from whether the robot is active in the hierarchy.
-        bool isRobot =  isRobotEnabled();
-        if(isRobot)
+        if(isRobotEnabled())
         {
             CarEnabling();
         }
@@ -284,8 +283,8 @@ public class RobotControllerManager : MonoBehaviour
     }
     void RobotEnabling()
     {
-        GameObject obj1 = Instantiate(trnasformationEffects[0], _Car.transform.position, Quaternion.identity) as GameObject;
-        GameObject obj2 = Instantiate(trnasformationEffects[1], _Car.transform.position, Quaternion.identity) as GameObject;
+        Instantiate(trnasformationEffects[0], _Car.transform.position, Quaternion.identity);
+        Instantiate(trnasformationEffects[1], _Car.transform.position, Quaternion.identity);
         player.SetActive(true);
         player.transform.position = _Car.transform.position;
         player.transform.rotation = _Car.transform.rotation;
@@ -314,8 +313,8 @@ public class RobotControllerManager : MonoBehaviour
     void startFiringFromCar()
     {
         SoundPlayerScript.instance.Play_BulletShootSound();
-        GameObject b = Instantiate(bullet, rightBulletPointCar.transform.position, rightBulletPointCar.transform.rotation) as GameObject;
-        GameObject b1 = Instantiate(bullet, leftBulletPointCar.transform.position, rightBulletPointCar.transform.rotation) as GameObject;
+        GameObject b = Instantiate(bullet, rightBulletPointCar.transform.position, rightBulletPointCar.transform.rotation);
+        GameObject b1 = Instantiate(bullet, leftBulletPointCar.transform.position, rightBulletPointCar.transform.rotation);
 
         // Car bullets travel along the car's facing, not the camera's.
         b.GetComponentInChildren<Rigidbody>().velocity = _Car.transform.forward * bulletForce;
@@ -402,13 +401,13 @@ public class RobotControllerManager : MonoBehaviour
         // The object's name decides the form here, so the car object's name must contain "Flash".
         if (_currentPlayer.transform.name.Contains("Flash"))
         {
-            GameObject b1 = Instantiate(flashMissile, _Car.transform.position + pos, Quaternion.identity) as GameObject;
+            GameObject b1 = Instantiate(flashMissile, _Car.transform.position + pos, Quaternion.identity);
             b1.GetComponent<Rigidbody>().velocity = Camera.main.transform.forward * bulletForce;
             totalGrenadeLabel_Flash.text = totalGrenade.ToString();
         }
         else
         {
-            GameObject b2 = Instantiate(gernadeMissile, player.transform.position + pos, Quaternion.identity) as GameObject;
+            GameObject b2 = Instantiate(gernadeMissile, player.transform.position + pos, Quaternion.identity);
             b2.GetComponent<Rigidbody>().velocity = Camera.main.transform.forward * bulletForce;
             totalGrenadeLabel_Iron.text = totalGrenade.ToString();
         }

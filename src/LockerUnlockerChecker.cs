@@ -20,7 +20,7 @@ public class LockerUnlockerChecker : MonoBehaviour {
     }
 	void Start () {
         noOfClearedLevels = PlayerPrefs.GetInt("NoOfLevelsCleared", 0);
-        DisbaleAllClearLevelsLock(noOfClearedLevels);
+        DisableAllClearLevelsLock(noOfClearedLevels);
     }
 	
 	// Update is called once per frame
@@ -28,7 +28,7 @@ public class LockerUnlockerChecker : MonoBehaviour {
 	
 	}
 
-    void DisbaleAllClearLevelsLock(int noOfLevelsClear)
+    void DisableAllClearLevelsLock(int noOfLevelsClear)
     {
         // Inclusive bound: with N cleared, locks 0 to N are removed, opening the next level;
         // alLocks must hold at least N + 1 entries.
